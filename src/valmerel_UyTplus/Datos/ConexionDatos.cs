@@ -136,6 +136,7 @@ namespace CnJet
         {
             try
             {
+                _conexionJET.Open();
                 _comandoJET = new System.Data.OleDb.OleDbCommand(consulta, _conexionJET);
                 fecha = Convert.ToDateTime(_comandoJET.ExecuteScalar());
 
@@ -148,6 +149,10 @@ namespace CnJet
             }
             finally
             {
+                if (_conexionJET.State == ConnectionState.Open)
+                {
+                    _conexionJET.Close();
+                }
             }
         }
 

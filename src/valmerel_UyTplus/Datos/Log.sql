@@ -1,0 +1,5 @@
+CREATE TABLE Log (
+    Id INTEGER PRIMARY KEY AUTOINCREMENT,
+    Descripcion TEXT,
+    Fecha DATETIME
+);
