@@ -15,8 +15,14 @@ namespace Ejemplo
             {
                 System.Data.OleDb.OleDbConnection conexion = new System.Data.OleDb.OleDbConnection(JET);
                 conexion.Open();
-                new System.Data.OleDb.OleDbCommand(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Datos", "Log.sql")), conexion).ExecuteNonQuery();
-                conexion.Close();
+                try
+                {
+                    new System.Data.OleDb.OleDbCommand(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Datos", "Log.sql")), conexion).ExecuteNonQuery();
+                }
+                finally
+                {
+                    conexion.Close();
+                }
             }
 
             CnJet.ConexionDatos datos = new CnJet.ConexionDatos(JET);
