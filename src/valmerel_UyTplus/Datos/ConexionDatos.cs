@@ -158,7 +158,7 @@ namespace CnJet
 
         public System.Data.DataSet ObtenerFuenteDeDatosJET(Object consulta)
         {
-            System.Data.DataSet _DATASET_ = new System.Data.DataSet();
+            System.Data.DataSet fuenteDeDatos = new System.Data.DataSet();
 
             try
             {
@@ -169,14 +169,14 @@ namespace CnJet
                 _comandoJET = new System.Data.OleDb.OleDbCommand(Convert.ToString(consulta), _conexionJET);
                 _dataAdapterJET.SelectCommand = _comandoJET;
                 
-                _dataAdapterJET.Fill(_DATASET_);
+                _dataAdapterJET.Fill(fuenteDeDatos);
 
-                return _DATASET_;
+                return fuenteDeDatos;
             }
             catch (System.Exception ex)
             {               
                 _respuestaTexto = ex.Message;
-                return _DATASET_;
+                return fuenteDeDatos;
             }
             finally
             {
